@@ -175,8 +175,7 @@ namespace EZMonitor
         /// <param name="pageSize"></param>
         public static DeviceInfo[] GetDeviceList(int pageIndex, int pageSize)
         {
-            // The arguments are ignored; the first 20 devices are always requested.
-            Com.Renveto.ON.DeviceInfo[] deviceInfoList = Com.Renveto.ON.CommonList.GetDeviceList(0, 20);
+            Com.Renveto.ON.DeviceInfo[] deviceInfoList = Com.Renveto.ON.CommonList.GetDeviceList(pageIndex, pageSize);
             DeviceInfo[] list = new DeviceInfo[deviceInfoList.Length];
             for (int i = 0; i < deviceInfoList.Length; i++)
             {
